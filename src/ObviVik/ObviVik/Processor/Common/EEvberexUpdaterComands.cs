@@ -1,0 +1,14 @@
+namespace ObviVik
+{
+    public enum EEvberexUpdaterComands
+    {
+        None = 0,
+        DetectionCard,
+        DetectionOk,
+        Ack,
+        Reset,
+
+        UpdateDataControl,
+        UpdateDataRW,
+    };
+}

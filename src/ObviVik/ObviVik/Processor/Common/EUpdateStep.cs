@@ -1,0 +1,27 @@
+namespace ObviVik
+{
+    public enum EUpdateStep
+    {
+        Idle = 0,
+
+        ResetToBootloader,
+
+        CheckBootloader,
+        CheckBootloaderWaitAck,
+
+        DataWrite,
+        DataWriteWaitAck,
+
+        DataRead,
+        DataReadWaitAck,
+        DataReadControlAck,
+
+        ResetToApp,
+
+        CheckApp,
+        CheckAppWaitAck,
+
+        Finish,
+        Interrupt,
+    };
+}

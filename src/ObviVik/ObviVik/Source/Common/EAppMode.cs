@@ -1,0 +1,9 @@
+namespace ObviVik
+{
+    public enum EAppMode
+    {
+        Listening,
+        Master,
+    };
+
+}

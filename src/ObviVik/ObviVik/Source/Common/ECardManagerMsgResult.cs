@@ -1,0 +1,10 @@
+namespace ObviVik
+{
+    public enum ECardManagerMsgResult
+    {
+        None = 0,
+        NewCardDetected,
+        CardDetectionAck,
+    };
+
+}

@@ -1,0 +1,10 @@
+namespace ObviVik
+{
+    public enum ESerialProtocol
+    {
+        None = 0,
+        EVBEREX,
+        MODBUS,
+    };
+    
+}
