@@ -372,7 +372,7 @@ namespace ObviVik
                         labelPosition.Text += ": " + data.ToString();
 
                         labelState.Text = m_LangManager.GetString("Move") + ": " + m_LangManager.GetString(Card.MoveState.ToString());
-                        if (Card.Alarm == ECmdAlarm.None)
+                        if (Card.Alarm == EMotorCardAlarms.NoneErr)
                         {
                             labelAlarm.ForeColor = Color.Green;
                         }
@@ -559,7 +559,7 @@ namespace ObviVik
                 {
                     result = m_CardManager.StartFirmwareUpdate(textBoxFilePath.Text, m_Address);
                 }
-                if (result != IntelHexParseResult.Ok)
+                if (result != IntelHexParseResult.ParseDone)
                 {
                     MessageBox.Show(m_LangManager.GetString(result.ToString()), m_LangManager.GetString("FirmwareUpdate"),
                                     MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -598,6 +598,20 @@ namespace ObviVik
         }
 
         //-------------------------------------------------------
+        // MaskedTextBox.ValidateText is not implemented on Mono: the text parsed as the box's ValidatingType, null when it isn't one.
+        private static Object ValidateText(MaskedTextBox TextBox)
+        {
+            try
+            {
+                return TypeDescriptor.GetConverter(TextBox.ValidatingType).ConvertFromString(TextBox.Text);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        //-------------------------------------------------------
         private void WriteRegisterFromTextBox(MaskedTextBox TextBox, EMotorCardEvberexRegisters Reg)
         {
             float dataF = 0;
@@ -605,17 +619,17 @@ namespace ObviVik
 
             if (TextBox != null)
             {
-                if (TextBox.ValidateText() != null)
+                if (ValidateText(TextBox) != null)
                 {
                     if (TextBox.ValidatingType == typeof(Int32))
                     {
-                        dataD = (Int32)(TextBox.ValidateText());
+                        dataD = (Int32)(ValidateText(TextBox));
                         WriteRegisterToCard(Reg, dataD);
                         TextBox.BackColor = Color.Yellow;
                     }
                     if (TextBox.ValidatingType == typeof(float))
                     {
-                        dataF = (float)TextBox.ValidateText();
+                        dataF = (float)ValidateText(TextBox);
                         String[] maskValues;
                         maskValues = TextBox.Mask.Split(new Char[] { '.' });
                         if (maskValues != null && maskValues.Length > 1)
@@ -661,7 +675,7 @@ namespace ObviVik
         //-------------------------------------------------------
         private void maskedTextBoxSpeed_TextChanged(object sender, EventArgs e)
         {
-            if (maskedTextBoxSpeed.ValidateText() != null)
+            if (ValidateText(maskedTextBoxSpeed) != null)
             {
                 WriteRegisterFromTextBox(maskedTextBoxSpeed, EMotorCardEvberexRegisters.RegMove_SpeedRPM);
             }
@@ -670,7 +684,7 @@ namespace ObviVik
         //-------------------------------------------------------
         private void maskedTextBoxAcceleration_TextChanged(object sender, EventArgs e)
         {
-            if (maskedTextBoxAcceleration.ValidateText() != null)
+            if (ValidateText(maskedTextBoxAcceleration) != null)
             {
                 WriteRegisterFromTextBox(maskedTextBoxAcceleration, EMotorCardEvberexRegisters.RegMove_Acceleration);
             }
@@ -708,7 +722,7 @@ namespace ObviVik
         //-------------------------------------------------------
         private void buttonGoToPos_Click(object sender, EventArgs e)
         {
-            if (maskedTextBoxPosition.ValidateText() != null)
+            if (ValidateText(maskedTextBoxPosition) != null)
             {
                 WriteRegisterToCard(EMotorCardEvberexRegisters.RegMove_SpecialCmd, 0x00);         // Команда на перемещение абсолютной координаты.
                 WriteRegisterFromTextBox(maskedTextBoxPosition, EMotorCardEvberexRegisters.RegMove_Position);        // Координата

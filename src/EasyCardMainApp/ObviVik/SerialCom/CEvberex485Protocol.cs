@@ -543,7 +543,7 @@ namespace ObviVik
                 } // end of if
                 
                 // Waiting
-                m_ReceiveThreadWaitEvn.WaitOne();
+                m_ReceiveThreadWaitEvn.WaitOne(10);
 
             } // end of while
 		}

@@ -267,6 +267,10 @@ namespace ObviVik
                     RetVal = IntelHexParseResult.ParseErrorFileCannotOpen;
                 }
             }
+            catch (IOException)
+            {
+                RetVal = IntelHexParseResult.ParseErrorFileCannotOpen;
+            }
             catch (Exception ex)
             {
                 System.Console.WriteLine("EXCEPTION: Error during intel hex decode - {0}", ex.Message);

@@ -16,6 +16,16 @@ namespace ObviVik
         public Byte[] Data { get; private set; }
 
 
+        public CEvberex485Message(ECardCommands Cmd, Byte Addr)
+            : this(Cmd, Addr, null)
+        {
+        }
+
+        public CEvberex485Message(ECardCommands Cmd, Byte Addr, Byte[] MsgData)
+            : this(Cmd, Addr, MsgData, 0)
+        {
+        }
+
         public CEvberex485Message(ECardCommands Cmd, Byte Addr, Byte[] MsgData, UInt32 MsgMaxRepeat)
         {
             Command = Cmd;

@@ -40,7 +40,6 @@ namespace ObviVik
             m_SerialPort.WriteTimeout = 200;
             m_SerialPort.BaudRate = 38400;
             m_SerialPort.StopBits = StopBits.Two;
-            m_SerialPort.ReceivedBytesThreshold = 1;
             m_SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceivedHandler);
             m_SerialPort.ErrorReceived += new SerialErrorReceivedEventHandler(ErrorReceivedHandler);
             m_OutputMsgBuffer = new Queue<CModbus485Message>();
@@ -320,7 +319,7 @@ namespace ObviVik
                 Message = null;
                 ValidMessage = false;
 
-                BytesRead = -1;
+                BytesRead = 10;
                 lock (m_SerialPort)
                 {
                     if (m_SerialPort.IsOpen)

@@ -4,36 +4,6 @@ using System.Windows.Forms;
 
 namespace ObviVik
 {
-    #region "Enum"
-    public enum EEvberexUpdateResult
-    {
-        None = 0,
-        Success,
-        Stop,
-        KeepAlive,
-        timeout,
-        EChallenge,
-        EErase,
-        EProg,
-        EVerify,
-        EReadID,
-    }
-
-    public enum EUpdateStep
-    {
-        Idle = 0,
-        PrepareToTranEntryTable,
-        TranEntryTable,
-        TranEntryTableFinish,
-        Challenge,
-        Erase,
-        Prog,
-        Verify,
-        Switch,
-        Complete,
-    }
-    #endregion
-
     #region "Class"
 
     #region "evberex485"
