@@ -137,7 +137,8 @@ namespace GraphLib
                     int idx = (labels != null) ? Array.FindIndex(labels.Samples, 0, labels.Length, Sample => Sample.x >= x) : -1;
                     if (idx >= 0)
                     {
-                        g.DrawString(labels.RenderXAxisLabel(idx), Font, Brushes.Black, px - 20, area.Bottom + 4);
+                        string label = labels.RenderXAxisLabel(idx);
+                        g.DrawString(label, Font, Brushes.Black, px - g.MeasureString(label, Font).Width / 2, area.Bottom + 4);
                     }
                 }
                 foreach (DataSource src in DataSources)

@@ -204,18 +204,30 @@ namespace ObviVik
             return m_DigitalIOManager.GetCardsList().Cast<CHwCardObj>().Concat(m_MotorCardManager.GetCardsList()).ToList();
         }
 
+        /// <summary>
+        /// Lists the cards; a list of the same cards only takes their versions, so that its selection stays.
+        /// </summary>
         private void UpdateCardList()
         {
-            listViewCards.BeginUpdate();
-            listViewCards.Items.Clear();
-            foreach (CHwCardObj Card in GetCards())
+            List<CHwCardObj> Cards = GetCards();
+            if (!Cards.SequenceEqual(listViewCards.Items.Cast<ListViewItem>().Select(Item => Item.Tag)))
             {
-                string TypeName = m_LangManager.GetString(Card.CardType.ToString()) ?? m_LangManager.GetString("UnknownCard");
-                ListViewItem Item = new ListViewItem(new string[] { TypeName, Card.Address.ToString(), Card.Version });
-                Item.Tag = Card;
-                listViewCards.Items.Add(Item);
+                listViewCards.Items.Clear();
+                foreach (CHwCardObj Card in Cards)
+                {
+                    string TypeName = m_LangManager.GetString(Card.CardType.ToString()) ?? m_LangManager.GetString("UnknownCard");
+                    ListViewItem Item = new ListViewItem(new string[] { TypeName, Card.Address.ToString(), "" });
+                    Item.Tag = Card;
+                    listViewCards.Items.Add(Item);
+                }
             }
-            listViewCards.EndUpdate();
+            foreach (ListViewItem Item in listViewCards.Items)
+            {
+                if (Item.SubItems[2].Text != ((CHwCardObj)Item.Tag).Version)
+                {
+                    Item.SubItems[2].Text = ((CHwCardObj)Item.Tag).Version;
+                }
+            }
         }
 
         private void UpdatePortState()

@@ -95,6 +95,14 @@ namespace ObviVik
             return Value ?? new CGraphValue();
         }
 
+        private T ReadValue<T>(CCardKey Card, Int32 ValueKey, Func<CGraphValue, T> Read)
+        {
+            lock (m_Lock)
+            {
+                return Read(GetValue_UnSafe(Card, ValueKey));
+            }
+        }
+
         public List<CCardKey> GetCardList()
         {
             lock (m_Lock)
@@ -114,18 +122,12 @@ namespace ObviVik
 
         public string GetValueBaseName(CCardKey Card, Int32 ValueKey)
         {
-            lock (m_Lock)
-            {
-                return GetValue_UnSafe(Card, ValueKey).BaseName;
-            }
+            return ReadValue(Card, ValueKey, Value => Value.BaseName);
         }
 
         public string GetValueExtensionName(CCardKey Card, Int32 ValueKey)
         {
-            lock (m_Lock)
-            {
-                return GetValue_UnSafe(Card, ValueKey).ExtensionName;
-            }
+            return ReadValue(Card, ValueKey, Value => Value.ExtensionName);
         }
 
         /// <summary>
@@ -133,10 +135,7 @@ namespace ObviVik
         /// </summary>
         public bool IsValueActive(CCardKey Card, Int32 ValueKey)
         {
-            lock (m_Lock)
-            {
-                return GetValue_UnSafe(Card, ValueKey).Active;
-            }
+            return ReadValue(Card, ValueKey, Value => Value.Active);
         }
 
         public void SetValueActive(CCardKey Card, Int32 ValueKey, bool Active)
@@ -149,10 +148,7 @@ namespace ObviVik
 
         public Color GetValueGraphColor(CCardKey Card, Int32 ValueKey)
         {
-            lock (m_Lock)
-            {
-                return GetValue_UnSafe(Card, ValueKey).GraphColor;
-            }
+            return ReadValue(Card, ValueKey, Value => Value.GraphColor);
         }
 
         public void SetValueGraphColor(CCardKey Card, Int32 ValueKey, Color GraphColor)
@@ -165,34 +161,22 @@ namespace ObviVik
 
         public cPoint[] GetValueSamples(CCardKey Card, Int32 ValueKey)
         {
-            lock (m_Lock)
-            {
-                return GetValue_UnSafe(Card, ValueKey).Samples.ToArray();
-            }
+            return ReadValue(Card, ValueKey, Value => Value.Samples.ToArray());
         }
 
         public Int32 GetMinimalValue(CCardKey Card, Int32 ValueKey)
         {
-            lock (m_Lock)
-            {
-                return GetValue_UnSafe(Card, ValueKey).Minimum;
-            }
+            return ReadValue(Card, ValueKey, Value => Value.Minimum);
         }
 
         public Int32 GetMaximalValue(CCardKey Card, Int32 ValueKey)
         {
-            lock (m_Lock)
-            {
-                return GetValue_UnSafe(Card, ValueKey).Maximum;
-            }
+            return ReadValue(Card, ValueKey, Value => Value.Maximum);
         }
 
         public DateTime GetDateCreate(CCardKey Card, Int32 ValueKey)
         {
-            lock (m_Lock)
-            {
-                return GetValue_UnSafe(Card, ValueKey).DateCreate;
-            }
+            return ReadValue(Card, ValueKey, Value => Value.DateCreate);
         }
     }
 }
