@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -102,9 +103,9 @@ namespace ObviVik.Tests
             CEvberex485Message Evberex = Assert.Single(m_SentEvberex);
             Assert.Equal(ECardCommands.comDigitalZapisVystupu, Evberex.Command);
             Assert.Equal(2, Evberex.Address);
-            Assert.Equal(new byte[] { 0x01, 0x02, 0, 0 }, new[] { Evberex.Data[Begin], Evberex.Data[Begin + 1], Evberex.Data[Begin + 2], Evberex.Data[Begin + 3] });
+            Assert.Equal(new byte[] { 0x01, 0x02, 0, 0 }, Evberex.Data.Skip(Begin).Take(4));
             CModbus485Message Modbus = Assert.Single(m_SentModbus);
-            Assert.Equal(new byte[] { 2, 5, 0, 9, 0xFF, 0 }, new[] { Modbus.Data[0], Modbus.Data[1], Modbus.Data[2], Modbus.Data[3], Modbus.Data[4], Modbus.Data[5] });
+            Assert.Equal(new byte[] { 2, 5, 0, 9, 0xFF, 0 }, Modbus.Data.Take(6));
             Assert.True(Modbus.CheckCrc());
 
             // the same state again writes nothing

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace ObviVik.Tests
@@ -10,7 +11,7 @@ namespace ObviVik.Tests
         public void EvberexFrameCarriesItsCrcAndFailsWithOneByteChanged()
         {
             CEvberex485Message Message = new CEvberex485Message(ECardCommands.comMotorExtended, 3, new byte[] { 1, 2, 3, 4 });
-            Assert.Equal(new byte[] { 3, (byte)ECardCommands.comMotorExtended, 1, 2, 3, 4 }, Message.Data.Take6());
+            Assert.Equal(new byte[] { 3, (byte)ECardCommands.comMotorExtended, 1, 2, 3, 4 }, Message.Data.Take(6));
             Assert.True(new CEvberex485Message(Message.Data).CheckCrc());
 
             byte[] Changed = (byte[])Message.Data.Clone();
@@ -66,16 +67,6 @@ namespace ObviVik.Tests
             Assert.Equal(IntelHexParseResult.ParseErrorFormat, Load(new IntelHexLoader(), TestHelpers.HexLine(0, 7, 0x11), TestHelpers.HexLine(0, 1)));
             Assert.Equal(IntelHexParseResult.ParseNotFinished, Load(new IntelHexLoader(), TestHelpers.HexLine(0, 0, 0x11)));
             Assert.Equal(IntelHexParseResult.ParseErrorFileCannotOpen, new IntelHexLoader().Load("/nonexistent/firmware.hex"));
-        }
-    }
-
-    internal static class ByteArrayExtensions
-    {
-        public static byte[] Take6(this byte[] Data)
-        {
-            byte[] Head = new byte[6];
-            Array.Copy(Data, Head, 6);
-            return Head;
         }
     }
 }

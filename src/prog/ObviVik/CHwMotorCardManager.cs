@@ -83,7 +83,7 @@ namespace ObviVik
 
         public List<CEvberex485Message> GetDetectionEvberexMessages()
         {
-            return GetDetectionEvberexMessages(ECardCommands.comMotorDetekceDesky);
+            return GetDetectionMessages(Address => new CEvberex485Message(ECardCommands.comMotorDetekceDesky, Address));
         }
 
         public List<CEvberex485Message> GetPeriodicalEvberexMessages()

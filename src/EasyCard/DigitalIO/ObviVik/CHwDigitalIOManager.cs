@@ -105,17 +105,12 @@ namespace ObviVik
 
         public List<CEvberex485Message> GetDetectionEvberexMessages()
         {
-            return GetDetectionEvberexMessages(ECardCommands.comDigitalDetekceDesky);
+            return GetDetectionMessages(Address => new CEvberex485Message(ECardCommands.comDigitalDetekceDesky, Address));
         }
 
         public List<CModbus485Message> GetDetectionModbusMessages()
         {
-            List<CModbus485Message> Messages = new List<CModbus485Message>();
-            for (byte Address = 1; Address <= MaxDetectionAddress; Address++)
-            {
-                Messages.Add(new CModbus485Message(EModbusOPCode.ReportSlaveId, Address, null, 0));
-            }
-            return Messages;
+            return GetDetectionMessages(Address => new CModbus485Message(EModbusOPCode.ReportSlaveId, Address, null, 0));
         }
 
         public List<CEvberex485Message> GetPeriodicalEvberexMessages()

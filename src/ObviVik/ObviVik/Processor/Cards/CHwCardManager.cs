@@ -114,14 +114,14 @@ namespace ObviVik
         }
 
         /// <summary>
-        /// EVBEREX detection requests to the addresses 1 to MaxDetectionAddress.
+        /// Detection requests, one to each address 1 to MaxDetectionAddress.
         /// </summary>
-        protected List<CEvberex485Message> GetDetectionEvberexMessages(ECardCommands Command)
+        protected static List<TMessage> GetDetectionMessages<TMessage>(Func<byte, TMessage> Request)
         {
-            List<CEvberex485Message> Messages = new List<CEvberex485Message>();
+            List<TMessage> Messages = new List<TMessage>();
             for (byte Address = 1; Address <= MaxDetectionAddress; Address++)
             {
-                Messages.Add(new CEvberex485Message(Command, Address));
+                Messages.Add(Request(Address));
             }
             return Messages;
         }
