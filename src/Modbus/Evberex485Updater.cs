@@ -78,6 +78,8 @@ namespace ObviVik
             m_ByteIterator_Write = 0;
             m_HexLineStartAddr_Read = 0;
             m_ByteIterator_Read = 0;
+            m_PageRecords_Origin.Clear();
+            m_PageRecords_Verify.Clear();
         }
 
         /// <summary>

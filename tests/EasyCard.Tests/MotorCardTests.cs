@@ -59,13 +59,17 @@ namespace ObviVik.Tests
             Assert.Equal(new byte[] { 0, (byte)EMotorCardEvberexRegisters.RegState_TempPCB }, m_Sent[1].Data.Skip(Begin).Take(2));
         }
 
-        private static string WriteFirmware()
+        /// <summary>
+        /// Firmware filling the start of the first page, with a record at each of the further addresses.
+        /// </summary>
+        private static string WriteFirmware(params int[] FurtherAddresses)
         {
             List<string> Lines = new List<string>();
             for (int Address = 0; Address < 0x80; Address += 16)
             {
                 Lines.Add(TestHelpers.HexLine(Address, 0, 1, 2, (byte)Address, 0, 4, 5, 6, 0, 7, 8, 9, 0, 10, 11, 12, 0));
             }
+            Lines.AddRange(FurtherAddresses.Select(Address => TestHelpers.HexLine(Address, 0, 1, 2, 3, 0)));
             Lines.Add(TestHelpers.HexLine(0, 1));
             string Path = System.IO.Path.GetTempFileName();
             File.WriteAllLines(Path, Lines);
@@ -74,8 +78,9 @@ namespace ObviVik.Tests
 
         /// <summary>
         /// Runs a firmware update against the card stand-in, answering at once; Corrupt may change its answers.
+        /// Given several firmwares, updates them one after another; m_Sent keeps the requests of the last.
         /// </summary>
-        private Evberex485UpdateInfo RunUpdate(Func<CEvberex485Message, CEvberex485Message, CEvberex485Message> Corrupt, out int MaxProgress)
+        private Evberex485UpdateInfo RunUpdate(Func<CEvberex485Message, CEvberex485Message, CEvberex485Message> Corrupt, out int MaxProgress, params string[] Firmwares)
         {
             CSimMotorCard Card = new CSimMotorCard(1);
             Evberex485UpdateInfo Finished = new Evberex485UpdateInfo();
@@ -83,6 +88,7 @@ namespace ObviVik.Tests
             int Progress = 0;
             m_Manager.EvberexMessageSend += Request =>
             {
+                m_Sent.Add(Request);
                 CEvberex485Message Answer = Card.Answer(Request);
                 if (Answer != null)
                 {
@@ -92,10 +98,15 @@ namespace ObviVik.Tests
             m_Manager.FirmUpdateProgressChanged += Info => Progress = Math.Max(Progress, Info.ProgressPercent);
             m_Manager.FirmUpdateFinished += Info => { Finished = Info; Done.Set(); };
 
-            Assert.Equal(IntelHexParseResult.ParseDone, m_Manager.StartFirmwareUpdate(WriteFirmware(), 1));
-            Assert.Equal(1, m_Manager.GetUpdatingCardAddress());
-            Assert.True(Done.WaitOne(30000));
-            Thread.Sleep(200);
+            foreach (string Firmware in Firmwares.DefaultIfEmpty(WriteFirmware()))
+            {
+                m_Sent.Clear();
+                Done.Reset();
+                Assert.Equal(IntelHexParseResult.ParseDone, m_Manager.StartFirmwareUpdate(Firmware, 1));
+                Assert.Equal(1, m_Manager.GetUpdatingCardAddress());
+                Assert.True(Done.WaitOne(30000));
+                Thread.Sleep(200);
+            }
             MaxProgress = Progress;
             Assert.Equal(0, m_Manager.GetUpdatingCardAddress());
             return Finished;
@@ -110,6 +121,15 @@ namespace ObviVik.Tests
             Assert.Equal(1, Info.CardAddress);
             Assert.True(Progress >= 1000);
             Assert.Equal("1.2.3", m_Manager.GetCard(1).Version);
+        }
+
+        [Fact]
+        public void SecondFirmwareUpdateWritesOnlyTheNewFilesPages()
+        {
+            int Progress;
+            Evberex485UpdateInfo Info = RunUpdate((Request, Answer) => Answer, out Progress, WriteFirmware(0x1000), WriteFirmware());
+            Assert.Equal(EEvberexUpdateResult.None, Info.UpdateResult);
+            Assert.Single(m_Sent, Msg => Msg.Command == ECardCommands.comMotorBootLoaderControl && Msg.Data[Begin] == 3);
         }
 
         [Fact]

@@ -1,6 +1,11 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace ObviVik.Tests
@@ -31,6 +36,64 @@ namespace ObviVik.Tests
             byte[] Changed = (byte[])Message.Data.Clone();
             Changed[3] = 1;
             Assert.False(new CModbus485Message(Changed).CheckCrc());
+        }
+
+        [Fact]
+        public void BothProtocolsGoOnSendingAfterWritesTimeOut()
+        {
+            // socat passes the port's bytes to a second pseudo-terminal that nobody opens
+            string Port = Path.Combine(TestHelpers.NewConfigFolder(), "line");
+            Process Socat = Process.Start(new ProcessStartInfo("socat", String.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={0}-far", Port)) { UseShellExecute = false });
+            CEvberex485Protocol Evberex = new CEvberex485Protocol();
+            CModbus485Protocol Modbus = new CModbus485Protocol();
+            SerialPort Filler = new SerialPort(Port) { WriteTimeout = 500 };
+            try
+            {
+                Assert.True(TestHelpers.WaitFor(() => File.Exists(Port), 5000));
+                Exception Except;
+                Assert.True(Evberex.OpenPort(Port, out Except));
+                Assert.True(Modbus.OpenPort(Port, out Except));
+                int NoResponse = 0;
+                Evberex.MessageNoResponse += (Card, Message) => Interlocked.Increment(ref NoResponse);
+                Modbus.MessageNoResponse += (Card, Message) => Interlocked.Increment(ref NoResponse);
+                Filler.Open();
+                Assert.Throws<TimeoutException>(new Action(() => { while (true) Filler.Write(new byte[4096], 0, 4096); }));
+
+                // each write times out: the message is dropped after its attempts and the next one goes out
+                Evberex.SendMessage(new CEvberex485Message(ECardCommands.comMotorStav, 1));
+                Evberex.SendMessage(new CEvberex485Message(ECardCommands.comMotorStav, 2));
+                Modbus.SendMessage(new CModbus485Message(EModbusOPCode.ReadOutputs, 1, new byte[] { 0, 0, 0, 1 }, 0));
+                Modbus.SendMessage(new CModbus485Message(EModbusOPCode.ReadOutputs, 2, new byte[] { 0, 0, 0, 1 }, 0));
+                Assert.True(TestHelpers.WaitFor(() => NoResponse == 4), NoResponse + " of 4 messages given up");
+            }
+            finally
+            {
+                Evberex.Dispose();
+                Modbus.Dispose();
+                Filler.Close();
+                Socat.Kill();
+            }
+        }
+
+        [Fact]
+        public void ClosingThePortEndsTheSendingThreadThatWaitsForTheLock()
+        {
+            Port485Core Core = new Port485Core();
+            Exception Except;
+            // the master's sending thread starts even though the port can't be opened
+            Assert.False(Core.OpenPort("/nonexistent/port", ESerialProtocol.EVBEREX, EAppMode.Master, out Except));
+            object PortLock = typeof(Port485Core).GetField("m_PortLock", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Core);
+            MethodInfo CloseAllPort = typeof(Port485Core).GetMethod("CloseAllPort_UnSafe", BindingFlags.NonPublic | BindingFlags.Instance);
+            Task Closing = Task.Run(() =>
+            {
+                // as ClosePorts does, while the thread wakes (every 100 ms) and waits for the lock
+                lock (PortLock)
+                {
+                    Thread.Sleep(300);
+                    CloseAllPort.Invoke(Core, null);
+                }
+            });
+            Assert.True(Closing.Wait(5000), "closing the port hangs");
         }
 
         private static IntelHexParseResult Load(IntelHexLoader Loader, params string[] Lines)

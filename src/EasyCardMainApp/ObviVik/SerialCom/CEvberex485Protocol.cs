@@ -592,6 +592,8 @@ namespace ObviVik
                             catch (Exception ex)
                             {
                                 Console.WriteLine("EXCEPTION CEvberex485Protocol::SendingDataThread - {0}", ex.Message);
+                                // A failed write uses up an attempt as well: tried again after the wait, given up after the last one
+                                bSuccess = true;
                             }
                         }
                     }

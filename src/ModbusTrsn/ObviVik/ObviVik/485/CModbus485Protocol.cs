@@ -422,6 +422,8 @@ namespace ObviVik
                             catch (Exception e)
                             {
                                 Console.WriteLine("EXCEPTION CModbus485Protocol::SendingDataThread - {0}", e.Message);
+                                // A failed write uses up an attempt as well: tried again after the wait, given up after the last one
+                                UnsafeWrteResult = true;
                             }
                         }
                         if (UnsafeWrteResult)

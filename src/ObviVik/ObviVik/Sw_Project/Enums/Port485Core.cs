@@ -247,7 +247,10 @@ namespace ObviVik
       m_PeriodSendThreadWaitEvn.Set();
       if (m_PeriodSendThread != null)
       {
+        // The thread may be waiting for the port lock held here: release it while the thread ends
+        Monitor.Exit(m_PortLock);
         m_PeriodSendThread.Join();
+        Monitor.Enter(m_PortLock);
       }
 
       m_IsDetection = false;
