@@ -5,7 +5,6 @@ using System.IO.Ports;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using System.Threading.Tasks;
 using Xunit;
 
 namespace ObviVik.Tests
@@ -84,7 +83,7 @@ namespace ObviVik.Tests
             Assert.False(Core.OpenPort("/nonexistent/port", ESerialProtocol.EVBEREX, EAppMode.Master, out Except));
             object PortLock = typeof(Port485Core).GetField("m_PortLock", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Core);
             MethodInfo CloseAllPort = typeof(Port485Core).GetMethod("CloseAllPort_UnSafe", BindingFlags.NonPublic | BindingFlags.Instance);
-            Task Closing = Task.Run(() =>
+            Thread Closing = new Thread(() =>
             {
                 // as ClosePorts does, while the thread wakes (every 100 ms) and waits for the lock
                 lock (PortLock)
@@ -93,7 +92,8 @@ namespace ObviVik.Tests
                     CloseAllPort.Invoke(Core, null);
                 }
             });
-            Assert.True(Closing.Wait(5000), "closing the port hangs");
+            Closing.Start();
+            Assert.True(Closing.Join(5000), "closing the port hangs");
         }
 
         private static IntelHexParseResult Load(IntelHexLoader Loader, params string[] Lines)
