@@ -98,7 +98,7 @@ namespace ObviVik.Tests
             m_Manager.FirmUpdateProgressChanged += Info => Progress = Math.Max(Progress, Info.ProgressPercent);
             m_Manager.FirmUpdateFinished += Info => { Finished = Info; Done.Set(); };
 
-            foreach (string Firmware in Firmwares.DefaultIfEmpty(WriteFirmware()))
+            foreach (string Firmware in Firmwares.Length > 0 ? Firmwares : new[] { WriteFirmware() })
             {
                 m_Sent.Clear();
                 Done.Reset();
