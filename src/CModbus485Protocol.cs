@@ -139,11 +139,11 @@ namespace ObviVik
                 }
                 if (CardType != ECardTypes.Unknown)
                 {
-                    m_CardTypes[(int)Message.Address] = CardType;
+                    m_CardTypes[Message.Address] = CardType;
                 }
-                else if (m_CardTypes.ContainsKey((int)Message.Address))
+                else if (m_CardTypes.ContainsKey(Message.Address))
                 {
-                    CardType = m_CardTypes[(int)Message.Address];
+                    CardType = m_CardTypes[Message.Address];
                 }
             }
 
@@ -308,7 +308,7 @@ namespace ObviVik
         private void ReadReceivedDataThread()
         {
             Queue<byte> InputData = new Queue<byte>();
-            int BytesRead;
+            int WaitTime;
 
             Boolean ValidMessage = false;
             CModbus485Message Message = null;
@@ -319,7 +319,7 @@ namespace ObviVik
                 Message = null;
                 ValidMessage = false;
 
-                BytesRead = 10;
+                WaitTime = 10;
                 lock (m_SerialPort)
                 {
                     if (m_SerialPort.IsOpen)
@@ -338,7 +338,7 @@ namespace ObviVik
                                     ValidMessage = true;
                                     ResponseToRequest_UnSafe();
 
-                                    BytesRead = 50;
+                                    WaitTime = 50;
                                     break;
                                 }
                                 ValidMessage = false;
@@ -351,7 +351,7 @@ namespace ObviVik
                                 Message = new CModbus485Message(InputData.ToArray());
                                 InputData.Clear();
 
-                                BytesRead = 50;
+                                WaitTime = 50;
                                 break;
                             }
 
@@ -363,7 +363,7 @@ namespace ObviVik
                                 Message = new CModbus485Message(InputData.ToArray());
                                 InputData.Clear();
 
-                                BytesRead = 50;
+                                WaitTime = 50;
                                 break;
                             }
                         }
@@ -388,7 +388,7 @@ namespace ObviVik
                     }
                 }
 
-                m_ReceiveThreadWaitEvn.WaitOne(BytesRead);
+                m_ReceiveThreadWaitEvn.WaitOne(WaitTime);
             }
         }
         #endregion
@@ -396,13 +396,13 @@ namespace ObviVik
         #region Send
         private void SendingDataThread()
         {
-            Boolean UnsafeWrteResult = false, MessageFailSend = false;
+            Boolean UnsafeWriteResult = false, MessageFailSend = false;
             CModbus485Message NoResponseMsg = null;
             int WaitTime = 100;
 
             while (m_SendingThreadRunning)
             {
-                UnsafeWrteResult = false;
+                UnsafeWriteResult = false;
                 MessageFailSend = false;
                 NoResponseMsg = null;
                 lock (m_SerialPort)
@@ -417,16 +417,16 @@ namespace ObviVik
                         {
                             try
                             {
-                                UnsafeWrteResult = WriteData_UnSafe(m_OutputMsgBuffer.First());
+                                UnsafeWriteResult = WriteData_UnSafe(m_OutputMsgBuffer.First());
                             }
                             catch (Exception e)
                             {
                                 Console.WriteLine("EXCEPTION CModbus485Protocol::SendingDataThread - {0}", e.Message);
                                 // A failed write uses up an attempt as well: tried again after the wait, given up after the last one
-                                UnsafeWrteResult = true;
+                                UnsafeWriteResult = true;
                             }
                         }
-                        if (UnsafeWrteResult)
+                        if (UnsafeWriteResult)
                         {
                             m_OutputMsgBuffer.First().IncrementSendedCounter();
                         }
@@ -438,7 +438,7 @@ namespace ObviVik
                     }
                 }
 
-                if (UnsafeWrteResult || MessageFailSend)
+                if (UnsafeWriteResult || MessageFailSend)
                 {
                     if (MessageFailSend)
                     {

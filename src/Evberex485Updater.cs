@@ -371,7 +371,7 @@ namespace ObviVik
                     cmd_control_pars[3] = (byte)((current_page.Value.StartAddress >> 0) & 0xff);
 
                     message = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.UpdateDataControl),
-                        (byte)m_CardAddress,
+                        m_CardAddress,
                         cmd_control_pars);
 
                     m_UpdateInfo.CurrentPageAddres = current_page.Value.StartAddress;
@@ -415,7 +415,7 @@ namespace ObviVik
                     }
 
                     message = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.UpdateDataRW),
-                        (byte)m_CardAddress,
+                        m_CardAddress,
                         cmd_control_pars);
                 }
             }
@@ -479,54 +479,54 @@ namespace ObviVik
                     switch (m_Step)
                     {
                         case EUpdateStep.ResetToBootloader:
-                            cmd_generated = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.Reset), (byte)m_CardAddress);
+                            cmd_generated = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.Reset), m_CardAddress);
                             wait_time = 1000;
-                            SetStepWaitWorker_Unsafe(EUpdateStep.CheckBootloader);
+                            SetStepWaitWorker_UnSafe(EUpdateStep.CheckBootloader);
                             break;
                         case EUpdateStep.CheckBootloader:
-                            cmd_generated = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.DetectionCard), (byte)m_CardAddress);
+                            cmd_generated = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.DetectionCard), m_CardAddress);
                             ResetGetMessageIterator();
-                            SetStepWaitWorker_Unsafe(EUpdateStep.CheckBootloaderWaitAck);
+                            SetStepWaitWorker_UnSafe(EUpdateStep.CheckBootloaderWaitAck);
                             wait_time = 2000;
                             break;
                         case EUpdateStep.CheckBootloaderWaitAck:
                             e.Result = EEvberexUpdateResult.CardIsNotInBootloader;
-                            SetStepRunWorker_Unsafe(EUpdateStep.Idle);
+                            SetStepRunWorker_UnSafe(EUpdateStep.Idle);
                             break;
                         case EUpdateStep.DataWrite:
                             cmd_generated = GetNextMessage_UnSafe(true);
                             if (cmd_generated != null)
                             {
-                                SetStepWaitWorker_Unsafe(EUpdateStep.DataWriteWaitAck);
+                                SetStepWaitWorker_UnSafe(EUpdateStep.DataWriteWaitAck);
                                 wait_time = 3000;
                             }
                             else
                             {
                                 ResetGetMessageIterator();
-                                SetStepRunWorker_Unsafe(EUpdateStep.DataRead);
+                                SetStepRunWorker_UnSafe(EUpdateStep.DataRead);
                                 wait_time = 3000;
                             }
                             break;
                         case EUpdateStep.DataWriteWaitAck:
                             e.Result = EEvberexUpdateResult.CardNoResponse;
-                            SetStepRunWorker_Unsafe(EUpdateStep.Idle);
+                            SetStepRunWorker_UnSafe(EUpdateStep.Idle);
                             break;
                         case EUpdateStep.CheckApp:
-                            cmd_generated = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.DetectionCard), (byte)m_CardAddress);
-                            SetStepWaitWorker_Unsafe(EUpdateStep.CheckAppWaitAck);
+                            cmd_generated = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.DetectionCard), m_CardAddress);
+                            SetStepWaitWorker_UnSafe(EUpdateStep.CheckAppWaitAck);
                             wait_time = 3000;
                             break;
                         case EUpdateStep.CheckAppWaitAck:
                             e.Result = EEvberexUpdateResult.CardNoResponse;
-                            SetStepRunWorker_Unsafe(EUpdateStep.Idle);
+                            SetStepRunWorker_UnSafe(EUpdateStep.Idle);
                             break;
                         case EUpdateStep.Finish:
                             e.Result = EEvberexUpdateResult.None;
-                            SetStepRunWorker_Unsafe(EUpdateStep.Idle);
+                            SetStepRunWorker_UnSafe(EUpdateStep.Idle);
                             break;
                         case EUpdateStep.Interrupt:
                             e.Result = EEvberexUpdateResult.Interupted;
-                            SetStepRunWorker_Unsafe(EUpdateStep.Idle);
+                            SetStepRunWorker_UnSafe(EUpdateStep.Idle);
                             break;
                         case EUpdateStep.DataRead:
                             cmd_generated = GetNextMessage_UnSafe(false);
@@ -536,19 +536,19 @@ namespace ObviVik
                                 {
                                     if (VerifyLastPage_UnSafe() == true)
                                     {
-                                        SetStepWaitWorker_Unsafe(EUpdateStep.DataReadControlAck);
+                                        SetStepWaitWorker_UnSafe(EUpdateStep.DataReadControlAck);
                                     }
                                     else
                                     {
                                         e.Result = EEvberexUpdateResult.VerifyFail;
-                                        SetStepRunWorker_Unsafe(EUpdateStep.Idle);
+                                        SetStepRunWorker_UnSafe(EUpdateStep.Idle);
                                         cmd_generated = null;
                                     }
                                     wait_time = 3000;
                                 }
                                 else
                                 {
-                                    SetStepWaitWorker_Unsafe(EUpdateStep.DataReadWaitAck);
+                                    SetStepWaitWorker_UnSafe(EUpdateStep.DataReadWaitAck);
                                     wait_time = 3000;
                                 }
                             }
@@ -556,14 +556,14 @@ namespace ObviVik
                             {
                                 if (VerifyLastPage_UnSafe() == true && VerifyPageCount_UnSafe() == true)
                                 {
-                                    cmd_generated = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.UpdateDataControl), (byte)m_CardAddress, new byte[] { 8 });
-                                    SetStepWaitWorker_Unsafe(EUpdateStep.CheckApp);
+                                    cmd_generated = new CEvberex485Message(GetCommand(EEvberexUpdaterComands.UpdateDataControl), m_CardAddress, new byte[] { 8 });
+                                    SetStepWaitWorker_UnSafe(EUpdateStep.CheckApp);
                                     wait_time = 3000;
                                 }
                                 else
                                 {
                                     e.Result = EEvberexUpdateResult.VerifyFail;
-                                    SetStepRunWorker_Unsafe(EUpdateStep.Idle);
+                                    SetStepRunWorker_UnSafe(EUpdateStep.Idle);
                                     cmd_generated = null;
                                 }
                             }
@@ -571,11 +571,11 @@ namespace ObviVik
                         case EUpdateStep.DataReadWaitAck:
                         case EUpdateStep.DataReadControlAck:
                             e.Result = EEvberexUpdateResult.CardNoResponse;
-                            SetStepRunWorker_Unsafe(EUpdateStep.Idle);
+                            SetStepRunWorker_UnSafe(EUpdateStep.Idle);
                             break;
                         default:
 							e.Result = EEvberexUpdateResult.Unknown;
-							SetStepRunWorker_Unsafe(EUpdateStep.Idle);
+							SetStepRunWorker_UnSafe(EUpdateStep.Idle);
 							break;
 					}
 				}
@@ -600,7 +600,7 @@ namespace ObviVik
         }
 
 		// Unsafe. Use inside lock.
-		private void SetStepRunWorker_Unsafe(EUpdateStep Step)
+		private void SetStepRunWorker_UnSafe(EUpdateStep Step)
 		{
 		    m_Step = Step;
 		    m_UpdateInfo.Step = Step;
@@ -608,7 +608,7 @@ namespace ObviVik
 		}
 
 		// Unsafe. Use inside lock.
-		private void SetStepWaitWorker_Unsafe(EUpdateStep Step)
+		private void SetStepWaitWorker_UnSafe(EUpdateStep Step)
 		{
 		    m_Step = Step;
 		    m_UpdateInfo.Step = Step;
@@ -628,13 +628,13 @@ namespace ObviVik
 					{
 						if (Message.Data[2] == 0)
 						{
-							SetStepRunWorker_Unsafe(EUpdateStep.DataWrite);
+							SetStepRunWorker_UnSafe(EUpdateStep.DataWrite);
 							return;
 						}
 					}
 					else if (m_Step == EUpdateStep.CheckAppWaitAck)
 					{
-						SetStepRunWorker_Unsafe(EUpdateStep.Finish);
+						SetStepRunWorker_UnSafe(EUpdateStep.Finish);
 						return;
 					}
 				}
@@ -642,14 +642,14 @@ namespace ObviVik
 				{
 					if (m_Step == EUpdateStep.DataWriteWaitAck)
 					{
-						SetStepRunWorker_Unsafe(EUpdateStep.DataWrite);
+						SetStepRunWorker_UnSafe(EUpdateStep.DataWrite);
 						return;
 					}
 					else if (m_Step == EUpdateStep.DataReadControlAck)
                     {
                         KeyValuePair<int, IntelHexDataRecord> last_write_page = m_PageRecords_Origin.ElementAt(m_PageIterator_Write);
                         NewVerifyAddress_UnSafe(last_write_page.Value.StartAddress);
-                        SetStepRunWorker_Unsafe(EUpdateStep.DataRead);
+                        SetStepRunWorker_UnSafe(EUpdateStep.DataRead);
                         return;
                     }
                     else if (m_Step == EUpdateStep.DataReadWaitAck)
@@ -659,7 +659,7 @@ namespace ObviVik
                             Byte[] datain = new Byte[Message.Data.Length - 4];
                             Array.Copy(Message.Data, 2, datain, 0, Message.Data.Length - 4);
                             NewVerifyData_UnSafe(datain);
-                            SetStepRunWorker_Unsafe(EUpdateStep.DataRead);
+                            SetStepRunWorker_UnSafe(EUpdateStep.DataRead);
                             return;
                         }
                     }
@@ -668,7 +668,7 @@ namespace ObviVik
                 {
                     if (m_Step == EUpdateStep.DataWriteWaitAck)
 					{
-                        SetStepRunWorker_Unsafe(EUpdateStep.DataWrite);
+                        SetStepRunWorker_UnSafe(EUpdateStep.DataWrite);
 						return;
                     }
                 }
@@ -698,7 +698,7 @@ namespace ObviVik
                             m_UpdateInfo.CardAddress = Address;
                             m_UpdateInfo.IsRunning = true;
 
-							SetStepWaitWorker_Unsafe(EUpdateStep.ResetToBootloader);
+							SetStepWaitWorker_UnSafe(EUpdateStep.ResetToBootloader);
                             m_FirmUpdateWorker.RunWorkerAsync();
                         }
                     }
@@ -715,7 +715,7 @@ namespace ObviVik
         {
             lock (m_Lock)
             {
-				SetStepRunWorker_Unsafe(EUpdateStep.Interrupt);
+				SetStepRunWorker_UnSafe(EUpdateStep.Interrupt);
 			}
         }		
     }

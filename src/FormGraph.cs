@@ -227,8 +227,8 @@ namespace ObviVik
                                         Plotter.DataSources[data_source_count].OnRenderXAxisLabel += EventHandler_RenderXLabel;
                                         Plotter.DataSources[data_source_count].SetGridOriginY(0);
 
-                                        float min_value = (float)m_Collector.GetMinimalValue(cardkey, valuekey) * 1.25f;
-                                        float max_value = (float)m_Collector.GetMaximalValue(cardkey, valuekey) * 1.25f;
+                                        float min_value = m_Collector.GetMinimalValue(cardkey, valuekey) * 1.25f;
+                                        float max_value = m_Collector.GetMaximalValue(cardkey, valuekey) * 1.25f;
 
                                         if (max_value <= min_value)
                                         {
@@ -327,11 +327,11 @@ namespace ObviVik
 
         private string EventHandler_RenderXLabel(DataSource Source, int Id)
         {
-            int elapse_second = (int)Source.Samples[Id].x / 10;
+            int elapse_second = (int)Source.Samples[Id].x / m_ConstToSec;
             DateTime time = m_DateFirstSample.AddSeconds(elapse_second);
-            if (time.Second == 0 || m_LastMinShowWholeTimeAxisX != (int)time.Minute)
+            if (time.Second == 0 || m_LastMinShowWholeTimeAxisX != time.Minute)
             {
-                m_LastMinShowWholeTimeAxisX = (int)time.Minute;
+                m_LastMinShowWholeTimeAxisX = time.Minute;
                 return time.ToLongTimeString();
             }
             else

@@ -588,8 +588,8 @@ namespace ObviVik
                 CHwMotorCard card = m_CardManager.GetCard(m_Address);
                 if (card != null)
                 {
-                    const String zeroVersion2 = "0.0.0";
-                    if (!card.Version.Contains(zeroVersion2))
+                    const String zeroVersion = "0.0.0";
+                    if (!card.Version.Contains(zeroVersion))
                     {
                         card.WriteRegister(Reg, Data);
                     }
@@ -662,8 +662,8 @@ namespace ObviVik
                     CHwMotorCard card = m_CardManager.GetCard(m_Address);
                     if (card != null)
                     {
-                        const String zeroVersion2 = "0.0.0";
-                        if (!card.Version.Contains(zeroVersion2))
+                        const String zeroVersion = "0.0.0";
+                        if (!card.Version.Contains(zeroVersion))
                         {
                             card.ReadRegister(Reg);
                         }
@@ -710,8 +710,8 @@ namespace ObviVik
                 CHwMotorCard card = m_CardManager.GetCard(m_Address);
                 if (card != null)
                 {
-                    const String zeroVersion2 = "0.0.0";
-                    if (!card.Version.Contains(zeroVersion2))
+                    const String zeroVersion = "0.0.0";
+                    if (!card.Version.Contains(zeroVersion))
                     {
                         card.SendMovingStop();
                     }
@@ -771,14 +771,14 @@ namespace ObviVik
         //-------------------------------------------------------
         private void trackBarSpeed_ValueChanged(object sender, EventArgs e)
         {
-            float data = (float)trackBarSpeed.Value;
+            float data = trackBarSpeed.Value;
             maskedTextBoxSpeed.Text = data.ToString("0000.00");
         }
 
         //-------------------------------------------------------
         private void trackBarAcceleration_ValueChanged(object sender, EventArgs e)
         {
-            float data = (float)trackBarAcceleration.Value;
+            float data = trackBarAcceleration.Value;
             maskedTextBoxAcceleration.Text = data.ToString("0000.00");
         }
 
