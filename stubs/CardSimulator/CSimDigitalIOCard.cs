@@ -1,4 +1,4 @@
-// Stand-in for a digital I/O card on the RS485 line (shared/WIRE.md): its outputs are wired back to its inputs.
+// Stand-in for a digital I/O card on the RS485 line, as CHwDigitalIOCard reads it: its outputs are wired back to its inputs.
 using System;
 using ObviVik;
 

@@ -1,4 +1,4 @@
-// Stand-in for a motor controller card on the RS485 line (shared/WIRE.md): it keeps its registers, moves
+// Stand-in for a motor controller card on the RS485 line, as CHwMotorCard reads it: it keeps its registers, moves
 // at once to a written position, and has a bootloader that keeps the written flash pages.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for the RS485 cards of the machine, which this machine lacks: on one end of a pseudo-terminal
-// pair it answers as a motor controller and a digital I/O card (shared/WIRE.md), over EVBEREX or MODBUS.
+// pair it answers as a motor controller and a digital I/O card, over EVBEREX or MODBUS.
 // With --poll it also plays another master that polls the cards, for the program's Listening mode.
 //
 // CardSimulator.exe --line /dev/pts/N [--protocol EVBEREX|MODBUS] [--motor 1] [--digital 2] [--poll]
