@@ -24,6 +24,16 @@ namespace ObviVik
             m_Registers = new Int32[(int)EMotorCardEvberexRegisters.RegLast];
         }
 
+        /// <summary>
+        /// Copy of the card as its last answer left it, for a window that shows the answer later.
+        /// </summary>
+        internal CHwMotorCard GetSnapshot()
+        {
+            CHwMotorCard Snapshot = (CHwMotorCard)MemberwiseClone();
+            Snapshot.m_Registers = (Int32[])m_Registers.Clone();
+            return Snapshot;
+        }
+
         public Int32 GetReadedRegisterValue(EMotorCardEvberexRegisters Reg)
         {
             return m_Registers[(int)Reg];

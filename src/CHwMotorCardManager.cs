@@ -70,9 +70,9 @@ namespace ObviVik
                 else
                 {
                     Card = GetCard(Message.Address);
-                    if (Card != null && !Card.NewMessage(Message))
+                    if (Card != null)
                     {
-                        Card = null;
+                        Card = Card.NewMessage(Message) ? Card.GetSnapshot() : null;
                     }
                 }
             }

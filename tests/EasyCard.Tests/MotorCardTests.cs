@@ -43,6 +43,24 @@ namespace ObviVik.Tests
         }
 
         [Fact]
+        public void RegisterAnswersInARowAreEachSeenWithTheirOwnRegister()
+        {
+            List<CHwMotorCard> Changed = new List<CHwMotorCard>();
+            m_Manager.NewEvberexMessage(TestHelpers.Frame(ECardCommands.comMotorDeskaOK, 1, 1, 0, 0));
+            m_Manager.IOValueChanged += Changed.Add;
+            EMotorCardEvberexRegisters[] Regs = { EMotorCardEvberexRegisters.RegCalibrationStep_MaxSpeed,
+                EMotorCardEvberexRegisters.RegCalibrationStep_MinSpeed, EMotorCardEvberexRegisters.RegCalibrationStep_Acceleration };
+            foreach (EMotorCardEvberexRegisters Reg in Regs)
+            {
+                m_Manager.NewEvberexMessage(TestHelpers.Frame(ECardCommands.comMotorExtended, 1, 0, (byte)Reg, (byte)Reg, 0, 0, 0));
+            }
+
+            // as the window reads them later, on its own thread
+            Assert.Equal(Regs, Changed.Select(Card => Card.LastReadedRegister).ToArray());
+            Assert.All(Changed, Card => Assert.Equal((int)Card.LastReadedRegister, Card.GetReadedRegisterValue(Card.LastReadedRegister)));
+        }
+
+        [Fact]
         public void RequestsOfTheCardSendTheirFrames()
         {
             m_Manager.SetCards(new List<CHwCardObj> { new CHwMotorCard(3) });
