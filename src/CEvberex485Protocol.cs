@@ -60,6 +60,9 @@ namespace ObviVik
             {
                 m_SerialPort.Close();
             }
+            m_ReceiveThreadWaitEvn.Dispose();
+            m_SendingThreadWaitEvn.Dispose();
+            m_SendingThreadWaitAckEvn.Dispose();
         }
 
 
@@ -505,6 +508,8 @@ namespace ObviVik
                                         // ohlasit!!!
                                         ResponseToRequest_UnSafe();
                                         isGoodResponse = true;
+                                        // Reported before the next frame is read: the rest stays in the port's buffer
+                                        break;
                                     }
                                     else
                                     {

@@ -73,6 +73,9 @@ namespace ObviVik
             {
                 m_SerialPort.Close();
             }
+            m_ReceiveThreadWaitEvn.Dispose();
+            m_SendingThreadWaitEvn.Dispose();
+            m_SendingThreadWaitAckEvn.Dispose();
         }
 
         private void KillThreads()
@@ -137,13 +140,17 @@ namespace ObviVik
                     default:
                         break;
                 }
-                if (CardType != ECardTypes.Unknown)
+                // Called from the receive and the sending thread
+                lock (m_SerialPort)
                 {
-                    m_CardTypes[Message.Address] = CardType;
-                }
-                else if (m_CardTypes.ContainsKey(Message.Address))
-                {
-                    CardType = m_CardTypes[Message.Address];
+                    if (CardType != ECardTypes.Unknown)
+                    {
+                        m_CardTypes[Message.Address] = CardType;
+                    }
+                    else if (m_CardTypes.ContainsKey(Message.Address))
+                    {
+                        CardType = m_CardTypes[Message.Address];
+                    }
                 }
             }
 

@@ -75,6 +75,35 @@ namespace ObviVik.Tests
         }
 
         [Fact]
+        public void EvberexReportsEachOfTheFramesReadTogether()
+        {
+            string Port = Path.Combine(TestHelpers.NewConfigFolder(), "line");
+            Process Socat = Process.Start(new ProcessStartInfo("socat", String.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={0}-far", Port)) { UseShellExecute = false });
+            CEvberex485Protocol Evberex = new CEvberex485Protocol();
+            SerialPort Cards = new SerialPort(Port + "-far");
+            try
+            {
+                Assert.True(TestHelpers.WaitFor(() => File.Exists(Port) && File.Exists(Port + "-far"), 5000));
+                Exception Except;
+                Assert.True(Evberex.OpenPort(Port, out Except));
+                int Received = 0;
+                Evberex.MessageReceived += (Card, Message) => Interlocked.Increment(ref Received);
+                Cards.Open();
+
+                // two answers on the line at once
+                byte[] Answers = TestHelpers.Frame(ECardCommands.comMotorDeskaOK, 1, 1, 2, 3).Data.Concat(TestHelpers.Frame(ECardCommands.comDigitalDeskaOK, 2, 1, 0, 7, 16, 16).Data).ToArray();
+                Cards.Write(Answers, 0, Answers.Length);
+                Assert.True(TestHelpers.WaitFor(() => Received == 2, 5000), Received + " of 2 answers reported");
+            }
+            finally
+            {
+                Evberex.Dispose();
+                Cards.Close();
+                Socat.Kill();
+            }
+        }
+
+        [Fact]
         public void ClosingThePortEndsTheSendingThreadThatWaitsForTheLock()
         {
             Port485Core Core = new Port485Core();
