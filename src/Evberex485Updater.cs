@@ -110,7 +110,8 @@ namespace ObviVik
                 }
                 else // Page by addr isn't exist. Create new page.
                 {
-                    retval = new IntelHexDataRecord(HexLineRecordAddress, new byte[m_MemPageSize]);
+                    // The page's own start, as an address of the records (two thirds of its byte address)
+                    retval = new IntelHexDataRecord(OutByteStartAddress - (OutByteStartAddress / 3), new byte[m_MemPageSize]);
 
                     // Set empty data to new record
                     if (retval != null)
@@ -583,15 +584,18 @@ namespace ObviVik
 				if (cmd_generated != null && MessageSendRequest != null)
 				{
 					MessageSendRequest(cmd_generated);
-                    m_UpdateInfo.TransferedBytes += 8;
-                    if (m_UpdateInfo.BytesToTransfer > 0)
+                    lock (m_Lock)
                     {
-                        m_UpdateInfo.ProgressPercent = m_UpdateInfo.TransferedBytes * 1000 / m_UpdateInfo.BytesToTransfer;
-                        m_FirmUpdateWorker.ReportProgress(m_UpdateInfo.ProgressPercent);
-                    }
-                    else
-                    {
-                        m_FirmUpdateWorker.ReportProgress(0);
+                        m_UpdateInfo.TransferedBytes += 8;
+                        if (m_UpdateInfo.BytesToTransfer > 0)
+                        {
+                            m_UpdateInfo.ProgressPercent = m_UpdateInfo.TransferedBytes * 1000 / m_UpdateInfo.BytesToTransfer;
+                            m_FirmUpdateWorker.ReportProgress(m_UpdateInfo.ProgressPercent);
+                        }
+                        else
+                        {
+                            m_FirmUpdateWorker.ReportProgress(0);
+                        }
                     }
                 }
 

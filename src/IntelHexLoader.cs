@@ -274,6 +274,7 @@ namespace ObviVik
             catch (Exception ex)
             {
                 System.Console.WriteLine("EXCEPTION: Error during intel hex decode - {0}", ex.Message);
+                RetVal = IntelHexParseResult.ParseErrorFormat;
             }
 
 

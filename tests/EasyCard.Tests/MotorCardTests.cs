@@ -151,6 +151,16 @@ namespace ObviVik.Tests
         }
 
         [Fact]
+        public void FirmwareUpdateOfARecordInsideAPageWritesThePageAtItsStart()
+        {
+            int Progress;
+            // 0x1100 lies an eighth into the third page, which starts at 0x1000 (0x800 for the card)
+            Evberex485UpdateInfo Info = RunUpdate((Request, Answer) => Answer, out Progress, WriteFirmware(0x1100));
+            Assert.Equal(EEvberexUpdateResult.None, Info.UpdateResult);
+            Assert.Contains(m_Sent, Msg => Msg.Command == ECardCommands.comMotorBootLoaderControl && Msg.Data.Skip(Begin).Take(4).SequenceEqual(new byte[] { 3, 0, 0x08, 0 }));
+        }
+
+        [Fact]
         public void FirmwareUpdateFailsOnAWrongReadBack()
         {
             int Progress;

@@ -157,6 +157,7 @@ namespace ObviVik.Tests
             string BadChecksum = TestHelpers.HexLine(0, 0, 0x11, 0x22).Substring(0, 13) + "00";
             Assert.Equal(IntelHexParseResult.ParseErrorCrc, Load(new IntelHexLoader(), BadChecksum, TestHelpers.HexLine(0, 1)));
             Assert.Equal(IntelHexParseResult.ParseErrorFormat, Load(new IntelHexLoader(), TestHelpers.HexLine(0, 7, 0x11), TestHelpers.HexLine(0, 1)));
+            Assert.Equal(IntelHexParseResult.ParseErrorFormat, Load(new IntelHexLoader(), TestHelpers.HexLine(0, 0, 0x11, 0x22).Replace("1122", "1X22"), TestHelpers.HexLine(0, 1)));
             Assert.Equal(IntelHexParseResult.ParseNotFinished, Load(new IntelHexLoader(), TestHelpers.HexLine(0, 0, 0x11)));
             Assert.Equal(IntelHexParseResult.ParseErrorFileCannotOpen, new IntelHexLoader().Load("/nonexistent/firmware.hex"));
         }
