@@ -259,7 +259,9 @@ namespace ObviVik
                     // Nastaveni Writeru pro xml
                     XmlWriterSettings xmlwriterSet = new XmlWriterSettings();
                     xmlwriterSet.Indent = true;
-                    using (XmlWriter xmlWr = XmlWriter.Create(Path.Combine(dataFolderPath, "UserConfig.xml"), xmlwriterSet))
+                    // Written beside the file first: the file is replaced only by a whole new one
+                    String configPath = Path.Combine(dataFolderPath, "UserConfig.xml");
+                    using (XmlWriter xmlWr = XmlWriter.Create(configPath + ".new", xmlwriterSet))
                     {
                         // Dokument
                         xmlWr.WriteStartDocument();
@@ -331,6 +333,14 @@ namespace ObviVik
                         xmlWr.WriteEndElement();
                         xmlWr.WriteEndDocument();
                         xmlWr.Flush();
+                    }
+                    if (File.Exists(configPath))
+                    {
+                        File.Replace(configPath + ".new", configPath, null);
+                    }
+                    else
+                    {
+                        File.Move(configPath + ".new", configPath);
                     }
 
                     if (Changed != null)

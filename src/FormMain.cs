@@ -279,7 +279,10 @@ namespace ObviVik
                     if (!History.Contains(PortName))
                     {
                         History.Add(PortName);
-                        comboPortName.Items.Add(PortName);
+                        if (!comboPortName.Items.Contains(PortName))
+                        {
+                            comboPortName.Items.Add(PortName);
+                        }
                     }
                     m_Config.SetPortNameHistoryList(History);
                     m_Config.PortName = PortName;

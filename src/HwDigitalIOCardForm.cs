@@ -109,6 +109,7 @@ namespace ObviVik
                 groupBoxInputs.Text = m_LangManager.GetString("DigitalInputs");
                 groupBoxOutputs.Text = m_LangManager.GetString("DigitalOutputs");
                 // Clear the list of the current states due to the selection the user has done from the address combo box
+                m_InputStatesCheck.ForEach(chk => chk.Dispose());
                 m_InputStatesCheck.Clear();
                 // Clear any existing items from the group box
                 groupBoxInputs.Controls.Clear();
@@ -134,6 +135,7 @@ namespace ObviVik
                     groupBoxInputs.Controls.Add(chk);
                 }
                 // Clear the list of the current states due to the selection the user has done from the address combo box
+                m_OutputStatesCheck.ForEach(chk => chk.Dispose());
                 m_OutputStatesCheck.Clear();
                 // Clear any existing items from the group box
                 groupBoxOutputs.Controls.Clear();
@@ -180,9 +182,9 @@ namespace ObviVik
 			{
 				if (m_Disposed == false)
 				{
-					if (m_OutputStatesCheck.Count > 0 && m_OutputStatesCheck[0].InvokeRequired == true )
+					if (this.InvokeRequired == true)
 					{
-						m_OutputStatesCheck[0].BeginInvoke(new UpdateScreenDelegate(UpdateScreenLayout), Card);
+						this.BeginInvoke(new UpdateScreenDelegate(UpdateScreenLayout), Card);
 						return;
 					}
                     if (Card != null)

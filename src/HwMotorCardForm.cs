@@ -639,7 +639,7 @@ namespace ObviVik
                             {
                                 multipler *= 10;
                             }
-                            dataD = (Int32)(dataF * multipler);
+                            dataD = (Int32)Math.Round(dataF * multipler);
                             WriteRegisterToCard(Reg, dataD);
                             TextBox.BackColor = Color.Yellow;
                         }

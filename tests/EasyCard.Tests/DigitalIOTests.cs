@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -129,6 +131,30 @@ namespace ObviVik.Tests
 
                 ((CheckBox)Outputs.Controls[7]).Checked = true;
                 Assert.Equal(0x80, Assert.Single(m_SentEvberex).Data[Begin]);
+            }
+        }
+
+        [Fact]
+        public void FormOfAnInputOnlyCardSetsItsBoxesOnItsOwnThreadAndDisposesThemForAnotherCard()
+        {
+            m_Manager.SetCards(new List<CHwCardObj> { new CHwDigitalIOCard(2, 16, 0), new CHwDigitalIOCard(3, 8, 8) });
+            using (HwDigitalIOCardForm Form = new HwDigitalIOCardForm(m_Manager, 2))
+            {
+                Form.Show();
+                CheckBox Input = (CheckBox)Form.Controls.Find("groupBoxInputs", false)[0].Controls[0];
+                int ChangedOn = 0;
+                Input.CheckedChanged += (Sender, Args) => ChangedOn = Thread.CurrentThread.ManagedThreadId;
+                // the answer comes on the port's thread
+                Thread Line = new Thread(() => m_Manager.NewEvberexMessage(TestHelpers.Frame(ECardCommands.comDigitalCteniVstupu, 2, 0x01)));
+                Line.Start();
+                Line.Join();
+                Assert.True(TestHelpers.WaitFor(() => Input.Checked));
+                Assert.Equal(Thread.CurrentThread.ManagedThreadId, ChangedOn);
+
+                ComboBox Addresses = (ComboBox)Form.Controls.Find("comboAddresses", false)[0];
+                Addresses.SelectedItem = (byte)3;
+                typeof(HwDigitalIOCardForm).GetMethod("comboAddresses_SelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, new object[] { Addresses, EventArgs.Empty });
+                Assert.True(Input.IsDisposed);
             }
         }
     }

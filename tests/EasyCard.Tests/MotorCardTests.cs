@@ -195,6 +195,11 @@ namespace ObviVik.Tests
                 ((System.Windows.Forms.TrackBar)Speed).Value = 150;
                 CEvberex485Message Write = m_Sent.Last(Msg => Msg.Data[Begin + 1] == (byte)EMotorCardEvberexRegisters.RegMove_SpeedRPM);
                 Assert.Equal(15000, BitConverter.ToInt32(Write.Data, Begin + 2));
+
+                // a decimal value that a float holds just below itself
+                ((System.Windows.Forms.MaskedTextBox)Form.Controls.Find("maskedTextBoxSpeed", true)[0]).Text = "0002.10";
+                Write = m_Sent.Last(Msg => Msg.Data[Begin + 1] == (byte)EMotorCardEvberexRegisters.RegMove_SpeedRPM);
+                Assert.Equal(210, BitConverter.ToInt32(Write.Data, Begin + 2));
             }
         }
     }

@@ -34,11 +34,14 @@ namespace ObviVik.Tests
 
             m_Form = new FormMain();
             m_Form.Show();
+            // as a port listed by the system
+            m_Form.comboPortName.Items.Add(App);
             m_Form.comboPortName.Text = App;
             m_Form.comboProtocol.SelectedItem = (ESerialProtocol)Enum.Parse(typeof(ESerialProtocol), Protocol);
             m_Form.comboMode.SelectedItem = Mode;
             m_Form.buttonOpenPort.PerformClick();
             Assert.EndsWith("opened", m_Form.labelStatus.Text);
+            Assert.Single(m_Form.comboPortName.Items.Cast<object>(), App);
         }
 
         private T WaitForCard<T>(byte Address) where T : CHwCardObj
